@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public enum GameState {
-	Wait, Play, Over, Pause
+	Wait, Play, Over, Pause, Tutorial
 }
 
 public class GameCommon : MonoBehaviour {

@@ -1,0 +1,3 @@
+public enum GameOverCause {
+	Hit, Miss, TutorialCompleted
+}
