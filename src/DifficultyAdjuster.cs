@@ -149,6 +149,8 @@ public class DifficultyAdjuster : MonoBehaviour
 
 	public void IncreaseDifficulty ()
 	{
+		HunterSpeedY = hunterSpeedY + HunterSpeedYIncreasingStep;
+		HunterPreySpeedDifference = hunterPreySpeedDifference + HunterPreySpeedDifferenceIncreasingStep;
 	}
 
 	public void SetHunterPreySpeedDifference (float value)

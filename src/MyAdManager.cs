@@ -161,6 +161,14 @@ public class MyAdManager : MonoBehaviour
 
         try
         {
+            bannerAdMenu = new BannerView(BANNER_MENU_UNIT_ID, AdSize.Banner, AdPosition.Bottom);
+            bannerAdPlay = new BannerView(BANNER_PLAY_UNIT_ID, AdSize.Banner, AdPosition.Bottom);
+            foreach (BannerView banner in new BannerView[] { bannerAdMenu, bannerAdPlay })
+            {
+                banner.AdLoaded += bannerAd_AdLoaded;
+                banner.AdFailedToLoad += bannerAd_AdFailedToLoad;
+                banner.LoadAd(new AdRequest.Builder().Build());
+            }
         }
         catch (System.Exception e)
         {
@@ -172,6 +180,14 @@ public class MyAdManager : MonoBehaviour
 
     private void gameCommon_GameStateToPlay()
     {
+        if (bannerAdMenu != null)
+        {
+            bannerAdMenu.Hide();
+        }
+        if (bannerAdPlay != null)
+        {
+            bannerAdPlay.Show();
+        }
     }
 
     private void gameCommon_GameStateToOver()
@@ -205,6 +221,14 @@ public class MyAdManager : MonoBehaviour
 
     private void gameCommon_GameStateToWait()
     {
+        if (bannerAdMenu != null)
+        {
+            bannerAdMenu.Show();
+        }
+        if (bannerAdPlay != null)
+        {
+            bannerAdPlay.Hide();
+        }
     }
 
     private void OnDestroy()
