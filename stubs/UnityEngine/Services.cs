@@ -78,7 +78,7 @@ namespace UnityEngine
         static Vector2? heldTouch, heldMouse;
         static Touch touch;
         static int touches;
-        static bool mouse, mouseDown;
+        static bool mouse, mouseDown, newTouch, newPress;
         static Vector3 mouseAt;
 
         public static int touchCount
@@ -114,12 +114,14 @@ namespace UnityEngine
         /// <summary>The host holds a finger at a screen pixel from the next frame, or lifts it with null.</summary>
         public static void HoldTouch(Vector2? position)
         {
+            newTouch |= position.HasValue && !heldTouch.HasValue;
             heldTouch = position;
         }
 
         /// <summary>The host holds the left button at a screen pixel from the next frame, or releases it with null.</summary>
         public static void HoldMouse(Vector2? position)
         {
+            newPress |= position.HasValue && !heldMouse.HasValue;
             heldMouse = position;
         }
 
@@ -127,20 +129,22 @@ namespace UnityEngine
         {
             heldTouch = heldMouse = null;
             touches = 0;
-            mouse = mouseDown = false;
+            mouse = mouseDown = newTouch = newPress = false;
         }
 
         internal static void NextFrame()
         {
             if (heldTouch.HasValue) {
                 Vector2 at = heldTouch.Value;
-                touch.phase = touches == 0 ? TouchPhase.Began : (at.x != touch.position.x || at.y != touch.position.y) ? TouchPhase.Moved : TouchPhase.Stationary;
+                touch.phase = touches == 0 || newTouch ? TouchPhase.Began : (at.x != touch.position.x || at.y != touch.position.y) ? TouchPhase.Moved : TouchPhase.Stationary;
                 touch.position = at;
                 touches = 1;
             } else {
                 touches = 0;
             }
-            mouseDown = heldMouse.HasValue && !mouse;
+            newTouch = false;
+            mouseDown = heldMouse.HasValue && (!mouse || newPress);
+            newPress = false;
             mouse = heldMouse.HasValue;
             if (mouse) {
                 mouseAt = heldMouse.Value;
