@@ -26,10 +26,18 @@ public class Session
     /// <summary>Runs example commands; returns what they printed.</summary>
     public string Run(params string[] lines)
     {
+        return Since(() => {
+            foreach (string line in lines) {
+                Shell.Run(line);
+            }
+        });
+    }
+
+    /// <summary>What an action printed.</summary>
+    public string Since(Action action)
+    {
         int from = output.GetStringBuilder().Length;
-        foreach (string line in lines) {
-            Shell.Run(line);
-        }
+        action();
         return output.ToString().Substring(from);
     }
 
