@@ -353,14 +353,16 @@ public class JobTests
     public void Job15_SignInShowsTheBoardAndUnlocksTheFirstAchievement()
     {
         string prefs = Path.GetTempFileName();
-        File.WriteAllText(prefs, "highScore=7\n");
-        string shown = Session.Child(prefs, "click LeaderBoard", "click Achievements");
+        File.WriteAllText(prefs, "highScore=7\npassedTutorial=1\n");
+        string shown = Session.Child(prefs, "click LeaderBoard", "click Achievements", "click Play", "frames 615", "click OverLeaderBoard", "click OverAchievements");
         Assert.Contains("[play games] signed in", shown);
         Assert.Contains("[play games] score 7 submitted to YOUR_LEADERBOARD_ID", shown);
         Assert.Contains("[play games] leaderboard YOUR_LEADERBOARD_ID: best 7", shown);
         Assert.Contains("[play games] achievement unlocked: achievement_1st_bronze_medal", shown);
         Assert.Contains("[play games] achievements: achievement_1st_bronze_medal", shown);
         Assert.Contains("firstHunterUnlocked=1", File.ReadAllText(prefs));
+        Assert.Equal(2, Regex.Matches(shown, @"\[play games\] leaderboard ").Count);
+        Assert.Equal(2, Regex.Matches(shown, @"\[play games\] achievements: ").Count);
     }
 
     [Fact]

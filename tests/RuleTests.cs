@@ -68,6 +68,7 @@ public class RuleTests
             return tiles[1].tag == "Bridge_0_1";
         }, 6000));
         float bridge = tiles[1].transform.position.y;
+        Assert.True(bridge >= 20 * 12.8f);
         Assert.Equal(-1, background.GetMapIndex(bridge - 6f));
         Assert.Equal(-1, background.GetMapIndex(bridge - 12.8f - 2f));
         Assert.Equal(0, background.GetMapIndex(bridge - 12.8f - 6.4f));

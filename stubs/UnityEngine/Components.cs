@@ -87,12 +87,6 @@ namespace UnityEngine
         {
             bools[name] = value;
         }
-
-        public bool GetBool(string name)
-        {
-            bool value;
-            return bools.TryGetValue(name, out value) && value;
-        }
     }
 
     public class AudioSource : Behaviour
