@@ -68,8 +68,7 @@ public class JobTests
     {
         Session s = new Session();
         s.Run("click Play");
-        s.Steer(() => -3f, () => Session.Text("Tip") == "HOLD RIGHT", 60);
-        s.Steer(() => 3f, () => Session.Text("Tip") == "CATCH THE CHICKEN", 60);
+        Assert.True(s.PassTheMoveSteps());
         Assert.True(s.FramesUntil(GameState.Over, 600));
         Assert.Equal("GAME OVER!", Session.Text("Comment"));
         Assert.Equal("DON'T LET THE CHICKEN ESCAPE\nTAP TO RESTART", Session.Text("Tip"));
@@ -407,8 +406,7 @@ public class JobTests
     {
         Session s = new Session();
         s.Run("click Tutorial");
-        s.Steer(() => -3f, () => Session.Text("Tip") == "HOLD RIGHT", 60);
-        s.Steer(() => 3f, () => Session.Text("Tip") == "CATCH THE CHICKEN", 60);
+        Assert.True(s.PassTheMoveSteps());
         s.FramesUntil(GameState.Over, 600);
         s.Run("click ExitTutorial", "click Play");
         s.FramesUntil(GameState.Over, 600);

@@ -110,6 +110,12 @@ public class Session
         return go == null ? null : go.GetComponent<UnityEngine.UI.Text>().text;
     }
 
+    /// <summary>Holds left, then right, through the tutorial's two move steps to "CATCH THE CHICKEN".</summary>
+    public bool PassTheMoveSteps()
+    {
+        return Steer(() => -3f, () => Text("Tip") == "HOLD RIGHT", 60) && Steer(() => 3f, () => Text("Tip") == "CATCH THE CHICKEN", 60);
+    }
+
     public static GameState Now
     {
         get { return GameCommon.Current.CurrentState; }
