@@ -12,11 +12,6 @@ public class JobTests
         get { return PlayerStatusController.Current.Score; }
     }
 
-    static string Line(string output, string start)
-    {
-        return output.Split('\n').Last(line => line.StartsWith(start));
-    }
-
     [Fact]
     public void Job01_StartShowsHomeRunsAndCountsLaunches()
     {

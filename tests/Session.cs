@@ -80,26 +80,34 @@ public class Session
         GameObject chicken = Engine.Objects.Where(go => go.GetComponent<PreyController>() != null && go.activeInHierarchy && go.transform.position.y > dog.y - 1f)
             .OrderBy(go => go.transform.position.y).FirstOrDefault();
         float target = chicken == null ? 0f : chicken.transform.position.x;
-        List<Vector3> ahead = Engine.Objects.Where(go => go.tag == "Tile" && go.activeInHierarchy).Select(go => go.transform.position)
-            .Where(t => t.y > dog.y - 0.8f && t.y < dog.y + Reach).OrderBy(t => t.y).ToList();
-        if (ahead.Count == 0) {
+        float rowY;
+        float[] gaps = GapsAhead(dog, out rowY);
+        if (gaps == null) {
             return target;
         }
-        float from = chicken != null && chicken.transform.position.y < ahead[0].y ? target : dog.x;
-        return new[] { -2.88f, -0.96f, 0.96f, 2.88f }.Where(x => !ahead.Any(t => t.y == ahead[0].y && Math.Abs(t.x - x) < 0.1f))
-            .OrderBy(x => Math.Abs(x - from)).First();
+        float from = chicken != null && chicken.transform.position.y < rowY ? target : dog.x;
+        return gaps.OrderBy(x => Math.Abs(x - from)).First();
     }
 
     /// <summary>Where to steer to pass the chicken by: the gap of the next row farthest from it.</summary>
     public static float Dodge()
     {
         Vector3 dog = Dog;
-        List<Vector3> ahead = Engine.Objects.Where(go => go.tag == "Tile" && go.activeInHierarchy).Select(go => go.transform.position)
-            .Where(t => t.y > dog.y - 0.8f && t.y < dog.y + Reach).OrderBy(t => t.y).ToList();
+        float rowY;
+        float[] gaps = GapsAhead(dog, out rowY);
         GameObject chicken = Engine.Objects.FirstOrDefault(go => go.GetComponent<PreyController>() != null && go.activeInHierarchy);
         float from = chicken == null ? dog.x : chicken.transform.position.x;
-        return ahead.Count == 0 ? (from > 0 ? -2.88f : 2.88f) : new[] { -2.88f, -0.96f, 0.96f, 2.88f }
-            .Where(x => !ahead.Any(t => t.y == ahead[0].y && Math.Abs(t.x - x) < 0.1f)).OrderBy(x => -Math.Abs(x - from)).First();
+        return gaps == null ? (from > 0 ? -2.88f : 2.88f) : gaps.OrderBy(x => -Math.Abs(x - from)).First();
+    }
+
+    /// <summary>The free lanes' x of the next row within reach ahead of the dog, and its y; null when none is.</summary>
+    static float[] GapsAhead(Vector3 dog, out float rowY)
+    {
+        List<Vector3> ahead = Engine.Objects.Where(go => go.tag == "Tile" && go.activeInHierarchy).Select(go => go.transform.position)
+            .Where(t => t.y > dog.y - 0.8f && t.y < dog.y + Reach).OrderBy(t => t.y).ToList();
+        rowY = ahead.Count == 0 ? 0f : ahead[0].y;
+        float y = rowY;
+        return ahead.Count == 0 ? null : new[] { -2.88f, -0.96f, 0.96f, 2.88f }.Where(x => !ahead.Any(t => t.y == y && Math.Abs(t.x - x) < 0.1f)).ToArray();
     }
 
     const float Reach = 4.5f;
