@@ -58,10 +58,6 @@ public class HunterController : MonoBehaviour
         }
 
         UpdateAnimationSpeed();
-
-        // Registers the handler a second time, so each Play transition runs it twice until both
-        // are removed.
-        gameCommon.GameStateToPlay.AddListener(gameCommon_GameStateToPlay);
     }
 
     private void disablePhysics()
@@ -72,7 +68,6 @@ public class HunterController : MonoBehaviour
 
     void OnDestroy()
     {
-        // RemoveListener drops one registration per call, leaving the second one added in Awake.
         gameCommon.GameStateToPlay.RemoveListener(gameCommon_GameStateToPlay);
     }
     

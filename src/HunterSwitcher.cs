@@ -365,12 +365,17 @@ public class HunterSwitcher : MonoBehaviour {
 
 	void unlockCenterHunter() {
 		hunterRepresenter.UnlockHunter(hunterIndexCenter);
+		isCurrentHunterAvailable = true;
 		lockedPanel.SetActive (false);
 		btnPlay.gameObject.SetActive (true);
 		// One more slot is now on sale, so the carousel extends by one, up to index 9.
 		if(maxIndex < 9) {
 			maxIndex++;
 		}
+		// The neighbours were made while the next slot was locked, so they are made again.
+		DestroyObject(hunterLeft);
+		DestroyObject(hunterRight);
+		getLeftAndRightHunter();
 	}
 
 	public void PurchaseButton_Click() {

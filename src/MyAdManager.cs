@@ -49,6 +49,7 @@ public class MyAdManager : MonoBehaviour
     private BannerView bannerAdPlay;
 
     private bool interstitialAdHasContent = false;
+    private bool interstitialAdFailedToLoad = false;
 
     private void Awake()
     {
@@ -108,12 +109,17 @@ public class MyAdManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Every call builds a new InterstitialAd and loads it. The flag stays false until AdLoaded, so
-    /// a half-loaded ad is never shown.
+    /// Every call destroys the previous InterstitialAd, builds a new one and loads it. The flag
+    /// stays false until AdLoaded, so a half-loaded ad is never shown.
     /// </summary>
     private void renewInterstitial()
     {
         interstitialAdHasContent = false;
+        interstitialAdFailedToLoad = false;
+        if (interstitialAd != null)
+        {
+            interstitialAd.Destroy();
+        }
 
         interstitialAd = new InterstitialAd(INTERSTITIAL_UNIT_ID);
         interstitialAd.AdLoaded += interstitialAd_AdLoaded;
@@ -128,6 +134,8 @@ public class MyAdManager : MonoBehaviour
     private void interstitialAd_AdFailedToLoad(object sender, AdFailedToLoadEventArgs e)
     {
         GUIDebug.Log("interstitialAd_AdFailedToLoad");
+        // Loaded again at the next game over.
+        interstitialAdFailedToLoad = true;
     }
 
     private void interstitialAd_AdClosed(object sender, System.EventArgs e)
@@ -209,6 +217,10 @@ public class MyAdManager : MonoBehaviour
             playerStatusController.Score >= CRITICAL_POINT_TO_ACTIVATE_AD)
         {
             activateAd();
+        }
+        else if (interstitialAdFailedToLoad && adActivationState == AD_ACTIVATED)
+        {
+            renewInterstitial();
         }
 
         // Tutorial games still advance the counter, but no ad is shown during them.

@@ -118,5 +118,6 @@ public class OverUI : MonoBehaviour {
 		textureScreenShot.Apply ();
 		string shareString = string.Format (TEXT_SHARE_SCORE, playerStatus.Score);
 		AndroidSocialGate.StartShareIntent ("Dog and Chicken", shareString, textureScreenShot, string.Empty);
+		DestroyObject (textureScreenShot);
     }
 }

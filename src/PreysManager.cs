@@ -104,8 +104,21 @@ public class PreysManager : MonoBehaviour
         GameObject result = null;
 
         //try to get from cache
-        result = preyCache[index][preyCache[index].Count - 1];
-        preyCache[index].RemoveAt(preyCache[index].Count - 1);
+        if (preyCache[index].Count > 0)
+        {
+            result = preyCache[index][preyCache[index].Count - 1];
+            preyCache[index].RemoveAt(preyCache[index].Count - 1);
+        }
+        else
+        {
+            // Both pooled preys of this kind are out, so a new one is made; destroyPrey pools it too.
+            result = Instantiate(Resources.Load<GameObject>(resourcePathForPrey(index))) as GameObject;
+            PreyController newCtrl = result.GetComponent<PreyController>();
+            newCtrl.PreysManager = this;
+            newCtrl.HunterRepresenter = hunterRepresenter;
+            newCtrl.TilesManager = tilesManager;
+            newCtrl.gameCommon = gameCommon;
+        }
 
         result.SetActive(true);
 

@@ -15,8 +15,8 @@ public class ResolutionSetter : MonoBehaviour {
 
         Camera camera = GetComponent<Camera>();
 
-        float height = Mathf.Max(Screen.currentResolution.height, Screen.currentResolution.width),
-                width = Mathf.Min(Screen.currentResolution.height, Screen.currentResolution.width);
+        float height = Mathf.Max(Screen.height, Screen.width),
+                width = Mathf.Min(Screen.height, Screen.width);
 
         // Width is fixed at 7.68 units and height follows the screen aspect: 1920x1080 gives
         // 1920/1080*7.68 ≈ 13.65, so the orthographic size is about 6.83.

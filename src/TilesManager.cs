@@ -131,6 +131,10 @@ public class TilesManager : MonoBehaviour {
             }
 
             NextTileSet();
+            // NextTileSet adds no row where the background gives -2; the next frame tries again.
+            if (tileSets.Count == 0) {
+                return;
+            }
         }
 
         // check leaving tilemanager (at bottom)
@@ -141,7 +145,7 @@ public class TilesManager : MonoBehaviour {
         }
 
         // check enter tilemanager (at top)
-        if (tileSets[tileSets.Count - 1].y < this.camera.transform.position.y + ResolutionSetter.DesignHeight / 2) {
+        if (tileSets.Count > 0 && tileSets[tileSets.Count - 1].y < this.camera.transform.position.y + ResolutionSetter.DesignHeight / 2) {
             // At most one new row per frame, added while the top row is below the screen's top
             // edge.
             NextTileSet();

@@ -270,7 +270,10 @@ public class JobTests
         Assert.Contains("[play games] achievement unlocked: achievement_2nd_bronze_medal", s.Output);
         Assert.Contains(": Congratulation! Ads are removed.", s.Output);
         Assert.Contains("AdActivation=2", s.PrefsText);
-        string later = s.Run("ok", "click Home", "frames 1", "click Play");
+        s.Run("ok", "click Play");
+        Assert.Equal(GameState.Play, Session.Now);
+        Assert.Equal(3, HunterRepresenter.Current.Hunter.HunterIndex);
+        string later = s.Run("click Home", "frames 1", "click Play");
         Assert.DoesNotContain("[ads]", later);
     }
 

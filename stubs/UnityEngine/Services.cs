@@ -25,12 +25,6 @@ namespace UnityEngine
         }
     }
 
-    public struct Resolution
-    {
-        public int width;
-        public int height;
-    }
-
     /// <summary>A 1080 x 1920 portrait screen.</summary>
     public static class Screen
     {
@@ -42,11 +36,6 @@ namespace UnityEngine
         public static int height
         {
             get { return 1920; }
-        }
-
-        public static Resolution currentResolution
-        {
-            get { return new Resolution { width = width, height = height }; }
         }
     }
 
