@@ -36,7 +36,7 @@ public class BackgroundController : MonoBehaviour {
 	int frameSkipper = 0;
 
 	int currentMapCounter = 1;
-	const int MINIUM_BACKGROUNDS_FOR_EACH_MAP = 20;
+	const int MINIMUM_BACKGROUNDS_FOR_EACH_MAP = 20;
 
 	private BackgroundController() {
 		Current = this;
@@ -112,7 +112,7 @@ public class BackgroundController : MonoBehaviour {
 		}
 		// Random.Range(0, 99) yields 0..98, so each tile past the minimum has a 40 in 99 chance to
 		// switch maps.
-		if (currentMapCounter > MINIUM_BACKGROUNDS_FOR_EACH_MAP && Random.Range (0, 99) < 40) {
+		if (currentMapCounter > MINIMUM_BACKGROUNDS_FOR_EACH_MAP && Random.Range (0, 99) < 40) {
 			changeMap ();
 		}
 		GameObject go;
@@ -264,7 +264,7 @@ public class BackgroundController : MonoBehaviour {
 		// the next tile may be a bridge.
 		if (gap < 5.76f) {
 			if (j == backgroundTiles.Count - 1) {
-				if (currentMapCounter <= MINIUM_BACKGROUNDS_FOR_EACH_MAP) {
+				if (currentMapCounter <= MINIMUM_BACKGROUNDS_FOR_EACH_MAP) {
 					return result;
 				}else {
 					return -2;

@@ -3,23 +3,23 @@ using UnityEngine;
 public class CreditsController : MonoBehaviour {
 	[SerializeField] GameObject creditsPanel;
 
-	RectTransform rectransform;
+	RectTransform rectTransform;
 
 	float rollUpHeight;
 	[SerializeField] float rollUpTimeTotal = 30f;
 	float rollUpSpeed;
 
 	void Awake () {
-		rectransform = creditsPanel.GetComponent <RectTransform> ();
+		rectTransform = creditsPanel.GetComponent <RectTransform> ();
 		// The panel's authored Y is the roll distance, e.g. 3000 over 30 s gives 100 per second.
 		// The panel then starts from 0.
-		rollUpHeight = rectransform.anchoredPosition.y;
+		rollUpHeight = rectTransform.anchoredPosition.y;
 		rollUpSpeed = rollUpHeight / rollUpTimeTotal;
 
 
-		Vector2 anchoredPosition = rectransform.anchoredPosition;
+		Vector2 anchoredPosition = rectTransform.anchoredPosition;
 		anchoredPosition.y = 0;
-		rectransform.anchoredPosition = anchoredPosition;
+		rectTransform.anchoredPosition = anchoredPosition;
 
 		// Stays idle until HomeUI enables it.
 		enabled = false;
@@ -32,7 +32,7 @@ public class CreditsController : MonoBehaviour {
 			Application.LoadLevel (0);
 			return;
 		}
-		Vector2 anchoredPosition = rectransform.anchoredPosition;
+		Vector2 anchoredPosition = rectTransform.anchoredPosition;
 		anchoredPosition.y += rollUpSpeed * Time.deltaTime;
 
 		// Wraps back to 0, so the credits loop.
@@ -40,6 +40,6 @@ public class CreditsController : MonoBehaviour {
 			anchoredPosition.y = 0;
 		}
 
-		rectransform.anchoredPosition = anchoredPosition;
+		rectTransform.anchoredPosition = anchoredPosition;
 	}
 }

@@ -9,7 +9,7 @@ public class HunterController : MonoBehaviour
     private InputProcessor inputProcessor;
     private GameCommon gameCommon;
     private TilesManager tileManager;
-    private DifficultyAdjuster difficultAdjuster;
+    private DifficultyAdjuster difficultyAdjuster;
     private Animator animator;
     private SoundManager soundManager;
     #endregion
@@ -34,7 +34,7 @@ public class HunterController : MonoBehaviour
     {
         rigidbodyComponent = GetComponent<Rigidbody2D>();
         colliderComponent = GetComponent<Collider2D>();
-        difficultAdjuster = DifficultyAdjuster.Current;
+        difficultyAdjuster = DifficultyAdjuster.Current;
         animator = GetComponent<Animator>();
         soundManager = SoundManager.Current;
         inputProcessor = InputProcessor.Current;
@@ -103,16 +103,16 @@ public class HunterController : MonoBehaviour
         }
 
         // Speeds are per second, so scaling by deltaTime keeps motion frame-rate independent.
-        var deltaY = difficultAdjuster.HunterSpeedY * Time.deltaTime;
+        var deltaY = difficultyAdjuster.HunterSpeedY * Time.deltaTime;
         var deltaX = 0f;
         // Left wins when both arrows are held.
         if (inputProcessor.HoldingLeftArrow)
         {
-            deltaX = -Time.deltaTime * difficultAdjuster.HunterSpeedX;
+            deltaX = -Time.deltaTime * difficultyAdjuster.HunterSpeedX;
         }
         else if (inputProcessor.HoldingRightArrow)
         {
-            deltaX = Time.deltaTime * difficultAdjuster.HunterSpeedX;
+            deltaX = Time.deltaTime * difficultyAdjuster.HunterSpeedX;
         }
 
         transform.Translate(deltaX, deltaY, 0);
@@ -125,7 +125,7 @@ public class HunterController : MonoBehaviour
             return; 
         }
         // Animation speed follows run speed, for example 5 units per second gives 3.5.
-        var value = difficultAdjuster.HunterSpeedY * 0.7f;
+        var value = difficultyAdjuster.HunterSpeedY * 0.7f;
         animator.speed = value;
     }
 

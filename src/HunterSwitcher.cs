@@ -14,7 +14,7 @@ public class HunterSwitcher : MonoBehaviour {
 	const string KEY_LAST_HUNTER = "lastUsedHunter";
 
 	const string TEXT_HIGHSCORE = "{0} HIGH SCORE";
-	const string TEXT_UNLOCK_PREIVOUS = "UNLOCK PREVIOUS DOG FIRST";
+	const string TEXT_UNLOCK_PREVIOUS = "UNLOCK PREVIOUS DOG FIRST";
 
 	HunterSwitcher() {
         Current = this;
@@ -339,7 +339,7 @@ public class HunterSwitcher : MonoBehaviour {
 			break;
 		case HunterAvailability.Locked:
 			lockedPanel.SetActive(true);
-			txtHighScore.text = TEXT_UNLOCK_PREIVOUS;
+			txtHighScore.text = TEXT_UNLOCK_PREVIOUS;
 			btnBuyHunter.gameObject.SetActive(false);
 			break;
 		default:

@@ -10,7 +10,7 @@ public class MyAnalytics : MonoBehaviour
 
     public const string SCREEN_HOME = "ScreenHome";
     public const string SCREEN_PLAY = "ScreenPlay";
-    public const string SCREEN_Over = "ScreenOver";
+    public const string SCREEN_OVER = "ScreenOver";
 
     private static bool inited = false;
 

@@ -73,11 +73,11 @@ public class MyPaymentManager
         Debug.Log("Connection Responce: " + result.response.ToString() + " " + result.message);
     }
 
-    private static void OnRetrieveProductsFinised(CEvent e)
+    private static void OnRetrieveProductsFinished(CEvent e)
     {
         BillingResult result = e.data as BillingResult;
         // A one-shot listener. RestoreInAppPurchases adds it again before each request.
-        AndroidInAppPurchaseManager.instance.removeEventListener("on_retrieve_produc_finished", OnRetrieveProductsFinised);
+        AndroidInAppPurchaseManager.instance.removeEventListener("on_retrieve_produc_finished", OnRetrieveProductsFinished);
 
         if (hunterSwitcher == null)
         {
@@ -127,7 +127,7 @@ public class MyPaymentManager
     }
 
 	public static void RestoreInAppPurchases(){
-		AndroidInAppPurchaseManager.instance.addEventListener("on_retrieve_produc_finished", OnRetrieveProductsFinised);
+		AndroidInAppPurchaseManager.instance.addEventListener("on_retrieve_produc_finished", OnRetrieveProductsFinished);
         AndroidInAppPurchaseManager.instance.retrieveProducDetails();
 	}
 }

@@ -377,10 +377,10 @@ public class TilesManager : MonoBehaviour {
             // Lane centre: lane 1 gives -3.84 + 0.96 + 1.92 = -0.96.
             float leftTileX = (-ResolutionSetter.DesignWidth + 1.92f) / 2 + 1.92f * emptyTiles[0];
             float rightTileX = (-ResolutionSetter.DesignWidth + 1.92f) / 2 + 1.92f * emptyTiles[1];
-            float umbrellaX = hunterRepresenter.Hunter.transform.position.x;
+            float hunterX = hunterRepresenter.Hunter.transform.position.x;
 
             // hunter representer
-            if (Mathf.Abs(leftTileX - umbrellaX) > Mathf.Abs(rightTileX - umbrellaX)) {
+            if (Mathf.Abs(leftTileX - hunterX) > Mathf.Abs(rightTileX - hunterX)) {
                 // Picks the gap farther from the hunter; on a tie the right gap wins.
                 x = leftTileX;
             } else {
