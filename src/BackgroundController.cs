@@ -175,12 +175,12 @@ public class BackgroundController : MonoBehaviour {
 		GameObject prefab1 = Resources.Load<GameObject> ("Maps/Background_1");
 		
 		GameObject go = null;
-		GameObject bridge0 = GameObject.Instantiate (Resources.Load<GameObject> ("Maps/Bridge_0_1")) as GameObject;
-		GameObject bridge1 = GameObject.Instantiate (Resources.Load<GameObject> ("Maps/Bridge_1_0")) as GameObject;
+		GameObject bridge0 = GameObject.Instantiate (Resources.Load<GameObject> ("Maps/Bridge_0_1"));
+		GameObject bridge1 = GameObject.Instantiate (Resources.Load<GameObject> ("Maps/Bridge_1_0"));
 
 		// background tile 0
 		for (int i = 0; i < CACHE_SIZE; i ++) {
-			go = GameObject.Instantiate (prefab0) as GameObject;
+			go = GameObject.Instantiate (prefab0);
 			go.SetActive (false);
 			background_0.Add (go);
 		}
@@ -189,7 +189,7 @@ public class BackgroundController : MonoBehaviour {
 
 		// background tile 1
 		for (int i = 0; i < CACHE_SIZE; i ++) {
-			go = GameObject.Instantiate (prefab1) as GameObject;
+			go = GameObject.Instantiate (prefab1);
 			go.SetActive (false);
 			background_1.Add (go);
 		}

@@ -45,7 +45,7 @@ public class HunterController : MonoBehaviour
         gameCommon.GameStateToPlay.AddListener(gameCommon_GameStateToPlay);
 
         // Zero is treated as unset, so an inspector index of zero skips the setter.
-        if (hunterIndex != default(int))
+        if (hunterIndex != 0)
         {
             SetHunterIndex(hunterIndex);
         }
@@ -125,8 +125,7 @@ public class HunterController : MonoBehaviour
             return; 
         }
         // Animation speed follows run speed, for example 5 units per second gives 3.5.
-        var value = difficultyAdjuster.HunterSpeedY * 0.7f;
-        animator.speed = value;
+        animator.speed = difficultyAdjuster.HunterSpeedY * 0.7f;
     }
 
     /// <summary>

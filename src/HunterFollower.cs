@@ -52,7 +52,7 @@ public class HunterFollower : MonoBehaviour
         if (immediately)
         {
             distanceToHunter = distance;
-            reachToTargetSpeed = default(float);
+            reachToTargetSpeed = 0f;
             updateCameraPosition();
         }
         else

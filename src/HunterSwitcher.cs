@@ -165,7 +165,7 @@ public class HunterSwitcher : MonoBehaviour {
 	}
 
 	void scrollByTouches() {
-		Touch touch = (Input.GetTouch(0));
+		Touch touch = Input.GetTouch(0);
 		if(touch.phase == TouchPhase.Began) {
 			float y = staticCamera.ScreenToWorldPoint(touch.position).y;
 			validTouch = (y >= minY && y <= maxY);

@@ -56,7 +56,7 @@ public class MyAnalytics : MonoBehaviour
             inited = true;
 
             // Read only for its side effect of counting this launch before the session starts.
-            int lc = LaunchCounter;
+            _ = LaunchCounter;
 
             FlurryAndroid.onStartSession(ANDROID_API_KEY, false, true);
         }

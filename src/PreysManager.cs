@@ -112,7 +112,7 @@ public class PreysManager : MonoBehaviour
         else
         {
             // Both pooled preys of this kind are out, so a new one is made; destroyPrey pools it too.
-            result = Instantiate(Resources.Load<GameObject>(resourcePathForPrey(index))) as GameObject;
+            result = Instantiate(Resources.Load<GameObject>(resourcePathForPrey(index)));
             PreyController newCtrl = result.GetComponent<PreyController>();
             newCtrl.PreysManager = this;
             newCtrl.HunterRepresenter = hunterRepresenter;
@@ -197,7 +197,7 @@ public class PreysManager : MonoBehaviour
 
             for (int j = 0; j < CACHE_SIZE; j++)
             {
-                GameObject obj = Instantiate(prefab) as GameObject;
+                GameObject obj = Instantiate(prefab);
                 obj.SetActive(false);
 
                 PreyController ctrl = obj.GetComponent<PreyController>();

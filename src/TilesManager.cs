@@ -123,7 +123,7 @@ public class TilesManager : MonoBehaviour {
         }
 
         // Remember to set tutorialFlag in game manager
-        if ((tileSets.Count == 0)) {
+        if (tileSets.Count == 0) {
             // In tutorial mode the first row is not spawned here; TutorialUI calls NextTileSet
             // when the dodge step starts.
             if (gameCommon.TutorialFlag) {
@@ -413,7 +413,7 @@ public class TilesManager : MonoBehaviour {
         }
 
         // For narrow type tileSet (2015/8/1)
-        preyPosition.y = (tileSets[i].y) - 4;
+        preyPosition.y = tileSets[i].y - 4;
 
         return preyPosition;
     }
@@ -477,7 +477,7 @@ public class TilesManager : MonoBehaviour {
                     string.Format(TILE_PATH, i, j));
 
                 for (int k = 0; k < TILE_CACHE_SIZE; k++) {
-                    GameObject clone = Object.Instantiate(tile) as GameObject;
+                    GameObject clone = Object.Instantiate(tile);
                     clone.SetActive(false);
 
                     tileCache[i, j].Add(clone);
