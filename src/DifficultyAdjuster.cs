@@ -116,7 +116,7 @@ public class DifficultyAdjuster : MonoBehaviour
 		// E.g. Y 10 and difference 5 give 4, and the loop raises it to 16, the first multiple of 4
 		// that is at least 14. Zero is returned early to avoid an endless loop. The difference
 		// must not be negative and hunterSpeedY must be positive.
-		float calculatedDistance = 8.0f * hunterPreySpeedDifference / hunterSpeedY;
+		float calculatedDistance = TileSetSpacing * hunterPreySpeedDifference / hunterSpeedY;
 
 		goldDistance = calculatedDistance;
 

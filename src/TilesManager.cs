@@ -161,7 +161,7 @@ public class TilesManager : MonoBehaviour {
             // previous row.
             y = this.camera.transform.position.y + ResolutionSetter.DesignHeight / 2 + 6;
         } else {
-            y = tileSets[tileSets.Count - 1].y + 8;
+            y = tileSets[tileSets.Count - 1].y + DifficultyAdjuster.TileSetSpacing;
         }
 
         // -2 spawns nothing; -1 spawns a fake row with no tiles.
@@ -204,12 +204,12 @@ public class TilesManager : MonoBehaviour {
 
         #region decide tile breed
         // default value
-        int tileBreed = TILESET_PATTERN_RIGHT; // tile breed 0: all, breed 1: at least two
+        int tileBreed = 0; // tile breed 0: all, breed 1: at least two
 
         // Integer Random.Range excludes the max: 35 of 99 values reroll, then breed is 0 or 1, so
         // breed 1 comes up about 18% of the time.
         if (Random.Range(0, 99) < 35) {
-            tileBreed = Random.Range(TILESET_PATTERN_RIGHT, TILE_BREEDS);
+            tileBreed = Random.Range(0, TILE_BREEDS);
         }
         tileSet.TileBreed = tileBreed;
         #endregion
