@@ -16,7 +16,7 @@ public static class GameScene
 	{
 		registerPrefabs ();
 
-		// 1. Main Camera
+		// Main Camera
 		GameObject mainCamera = new GameObject ("Main Camera");
 		mainCamera.tag = "MainCamera";
 		Camera camera = mainCamera.AddComponent<Camera> ();
@@ -24,27 +24,27 @@ public static class GameScene
 		HunterFollower hunterFollower = mainCamera.AddComponent<HunterFollower> ();
 		mainCamera.AddComponent<CameraVibrator> ().enabled = false;
 
-		// 2. Static Camera
+		// Static Camera
 		GameObject staticCameraObject = new GameObject ("Static Camera");
 		Camera staticCamera = staticCameraObject.AddComponent<Camera> ();
 		staticCameraObject.AddComponent<ResolutionSetter> ();
 
-		// 3 to 6
+		// managers
 		GameCommon gameCommon = new GameObject ("GameCommon").AddComponent<GameCommon> ();
 		InputProcessor inputProcessor = set (new GameObject ("InputProcessor").AddComponent<InputProcessor> (), "staticCamera", staticCamera);
 		makeSoundManager ();
 		set (new GameObject ("DifficultyAdjuster").AddComponent<DifficultyAdjuster> (), "hunterPreySpeedDifference", 0f);
 
-		// 7. the scene's dog
+		// the scene's dog
 		HunterController hunter = makeHunter ("Hunter");
 		hunter.transform.position = new Vector3 (0f, -3.5f, 0f);
 
-		// 8. Hunters
+		// Hunters
 		GameObject hunters = new GameObject ("Hunters");
 		HunterRepresenter hunterRepresenter = hunters.AddComponent<HunterRepresenter> ();
 		HunterSwitcher hunterSwitcher = hunters.AddComponent<HunterSwitcher> ();
 
-		// 9 to 12
+		// background, rows, preys and player status
 		set (new GameObject ("BackgroundController").AddComponent<BackgroundController> (), "camera", camera);
 		TilesManager tilesManager = set (new GameObject ("TilesManager").AddComponent<TilesManager> (), "camera", camera);
 		PreysManager preysManager = new GameObject ("PreysManager").AddComponent<PreysManager> ();
@@ -63,7 +63,7 @@ public static class GameScene
 		set (hunterRepresenter, "tileManager", tilesManager);
 		set (hunterRepresenter, "hunterFollower", hunterFollower);
 
-		// 13 to 17
+		// panels, ads and analytics
 		makeHomeUI (gameCommon, hunterSwitcher, staticCamera);
 		makeOverUI (hunterRepresenter);
 		makeTutorialUI (hunterRepresenter, playerStatus, tilesManager);
