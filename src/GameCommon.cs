@@ -26,7 +26,7 @@ public class GameCommon : MonoBehaviour {
 	int passedTutorial;
 	public bool PassedTutorial {
 		get {
-			return passedTutorial == 0 ? false : true;
+			return passedTutorial != 0;
 		}
 	}
 	

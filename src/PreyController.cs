@@ -22,7 +22,7 @@ public class PreyController : MonoBehaviour
 
     public TilesManager TilesManager { get; set; }
 
-    public GameCommon gameCommon { get; set; }
+    public GameCommon GameCommon { get; set; }
 
     private List<Vector2> nodes = new List<Vector2>();
 
@@ -67,13 +67,13 @@ public class PreyController : MonoBehaviour
 
     private void Update()
     {
-        if (gameCommon.CurrentState == GameState.Over ||
-            gameCommon.CurrentState == GameState.Pause)
+        if (GameCommon.CurrentState == GameState.Over ||
+            GameCommon.CurrentState == GameState.Pause)
         {
             return;
         }
 
-        if (gameCommon.CurrentState == GameState.Tutorial)
+        if (GameCommon.CurrentState == GameState.Tutorial)
         {
             updatePosition();
             return;
@@ -146,7 +146,7 @@ public class PreyController : MonoBehaviour
 
     private void updatePosition()
     {
-        if (gameCommon.CurrentState == GameState.Tutorial)
+        if (GameCommon.CurrentState == GameState.Tutorial)
         {
             transform.Translate(0, difficultyAdjuster.PreySpeedY * Time.deltaTime, 0);
             return;

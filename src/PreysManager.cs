@@ -117,7 +117,7 @@ public class PreysManager : MonoBehaviour
             newCtrl.PreysManager = this;
             newCtrl.HunterRepresenter = hunterRepresenter;
             newCtrl.TilesManager = tilesManager;
-            newCtrl.gameCommon = gameCommon;
+            newCtrl.GameCommon = gameCommon;
         }
 
         result.SetActive(true);
@@ -204,7 +204,7 @@ public class PreysManager : MonoBehaviour
                 ctrl.PreysManager = this;
                 ctrl.HunterRepresenter = hunterRepresenter;
                 ctrl.TilesManager = tilesManager;
-                ctrl.gameCommon = gameCommon;
+                ctrl.GameCommon = gameCommon;
 
                 pool.Add(obj);
             }
